@@ -11,6 +11,11 @@ namespace Captain_America__IV
 {
     public partial class Idle_Script : Script
     {
+        bool dodge, activatee, wanted;
+        AnimationSet animset;
+        AnimationFlags animflag1;
+        SoundPlayer externalsound;
+
         public Idle_Script()
         {
             dodge = false;
@@ -108,6 +113,12 @@ namespace Captain_America__IV
     }
     public partial class The_mod : Script
     {
+        bool activate, sdive;
+        AnimationSet animset;
+        AnimationFlags animflag1;
+        Keys equip, equips, dive;
+        GTA.Object Shield, animtest;
+
         public The_mod()
         {
             this.activate = false;
