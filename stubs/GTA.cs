@@ -13,6 +13,7 @@ namespace GTA
 
     public class KeyEventArgs : EventArgs
     {
+        public Keys Key;
     }
 
     public enum AnimationFlags { }
@@ -38,7 +39,7 @@ namespace GTA
 
         public void Wait(int ms) => Thread.Sleep(ms);
 
-        public void RaiseKeyDown(Keys key) => KeyDown?.Invoke(this, new KeyEventArgs());
+        public void RaiseKeyDown(Keys key) => KeyDown?.Invoke(this, new KeyEventArgs { Key = key });
 
         public void RaiseTick() => Tick?.Invoke(this, EventArgs.Empty);
     }
