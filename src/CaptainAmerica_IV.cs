@@ -39,9 +39,9 @@ namespace Captain_America__IV
 
         public void Keysvoid(object sender, GTA.KeyEventArgs e)
         {
-            if (Game.isKeyPressed(Keys.B)) // dodge
+            if (Game.isKeyPressed(Settings.GetValueKey("Dodge", "HOTKEYS", Keys.B))) // dodge
             {
-                // B toggles dodge. The animation plays only on the press that sets it true, and
+                // The key toggles dodge. The animation plays only on the press that sets it true, and
                 // while it stays true the idle stance below is suppressed.
                 if (dodge)
                 {
@@ -148,7 +148,7 @@ namespace Captain_America__IV
 
             base.Interval = 10;
 
-            if (!Game.Exists(Shield) && Game.isGameKeyPressed((GameKey)29))
+            if (Game.Exists(Shield) && Game.isGameKeyPressed((GameKey)29))
             {
                 Shield.Delete();
             }
@@ -169,6 +169,7 @@ namespace Captain_America__IV
                 else
                 {
                     Shield.Delete();
+                    animtest.Delete();
                     activate = false;
                 }
             }
@@ -193,7 +194,7 @@ namespace Captain_America__IV
                 Player.Character.Health += 5;
             }
 
-            // The dive is restarted on every tick for as long as both sdive and activate stay on.
+            // The dive plays once each time sdive is set while activate is on.
             if (!Player.Character.isInVehicle() && !Player.Character.isGettingIntoAVehicle && sdive && activate && !Player.Character.isInWater)
             {
                 Player.Character.Task.ClearAll();
@@ -201,6 +202,7 @@ namespace Captain_America__IV
                 Player.Character.PreventRagdoll = true;
                 Player.Character.Task.PlayAnimation(this.animset, "shielddive", 1f);
                 Player.Character.MakeProofTo(false, false, false, true, false);
+                sdive = false;
             }
         }
     }

@@ -106,11 +106,11 @@ namespace Tests
             Assert.True(World.Objects[0].Collision);
             Assert.Same(ped, World.Objects[1].AttachedTo);
             Press(Keys.N);
-            Assert.True(Assert.Single(World.Objects).Collision);
+            Assert.Empty(World.Objects);
         }
 
         [Fact]
-        public void ShieldDiveReplaysEachTickOnlyWithTheShield()
+        public void ShieldDivePlaysOncePerPressOnlyWithTheShield()
         {
             Press(Keys.M);
             mod.RaiseTick();
@@ -118,7 +118,6 @@ namespace Tests
             Press(Keys.N);
             mod.RaiseTick();
             Assert.Equal("shielddive", ped.Animation);
-            Press(Keys.M);
             ped.ClearAll();
             mod.RaiseTick();
             Assert.Null(ped.Animation);
