@@ -29,15 +29,15 @@ namespace Captain_America__IV
             // Raw flag sum, 288 + 1024 = 1312; The_mod uses 272 + 1024 = 1296.
             this.animflag1 = (AnimationFlags)(288 + 1024);
 
-            this.KeyDown += new GTA.KeyEventHandler(Keysvoid);
+            this.KeyDown += new GTA.KeyEventHandler(OnKeyDown);
 
-            this.Tick += new EventHandler(animvoid1);
+            this.Tick += new EventHandler(OnTick);
 
             // The idle stance is re-checked and replayed once per second.
             base.Interval = 1000;
         }
 
-        public void Keysvoid(object sender, GTA.KeyEventArgs e)
+        public void OnKeyDown(object sender, GTA.KeyEventArgs e)
         {
             if (Game.isKeyPressed(Settings.GetValueKey("Dodge", "HOTKEYS", Keys.B))) // dodge
             {
@@ -74,7 +74,7 @@ namespace Captain_America__IV
             }
         }
 
-		public void animvoid1(object sender, EventArgs e)
+        public void OnTick(object sender, EventArgs e)
         {
             Player.Character.CancelAmbientSpeech();
 
@@ -142,9 +142,9 @@ namespace Captain_America__IV
             equips = base.Settings.GetValueKey("Dodge", "HOTKEYS", Keys.B);
             dive = base.Settings.GetValueKey("Dive", "HOTKEYS", Keys.M);
 
-            this.KeyDown += new GTA.KeyEventHandler(Keysvoid);
+            this.KeyDown += new GTA.KeyEventHandler(OnKeyDown);
 
-            this.Tick += new EventHandler(animvoid);
+            this.Tick += new EventHandler(OnTick);
 
             base.Interval = 10;
 
@@ -154,7 +154,7 @@ namespace Captain_America__IV
             }
         }
 
-        public void Keysvoid(object sender, GTA.KeyEventArgs e)
+        public void OnKeyDown(object sender, GTA.KeyEventArgs e)
         {
             if (Game.isKeyPressed(equip)) // shield
             {
@@ -186,7 +186,7 @@ namespace Captain_America__IV
             }
         }
 
-        public void animvoid(object sender, EventArgs e)
+        public void OnTick(object sender, EventArgs e)
         {
             if (Player.Character.Health < 100)
             {
