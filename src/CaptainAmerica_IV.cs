@@ -11,7 +11,7 @@ namespace Captain_America__IV
 {
     public partial class Idle_Script : Script
     {
-        bool dodge, activatee, wanted;
+        bool dodge, stance, wanted;
         AnimationSet animset;
         AnimationFlags animflag1;
         SoundPlayer externalsound;
@@ -20,7 +20,7 @@ namespace Captain_America__IV
         {
             dodge = false;
 
-            activatee = false;
+            stance = false;
 
             wanted = false;
 
@@ -50,7 +50,7 @@ namespace Captain_America__IV
                 else
                 {
                     dodge = true;
-                    if (!Player.Character.isInVehicle() && !Player.Character.isGettingIntoAVehicle && dodge && !Player.Character.isInWater && activatee == true && !Player.Character.isRagdoll)
+                    if (!Player.Character.isInVehicle() && !Player.Character.isGettingIntoAVehicle && dodge && !Player.Character.isInWater && stance == true && !Player.Character.isRagdoll)
                     {
                         Player.Character.PreventRagdoll = true;
                         Player.Character.Task.PlayAnimation(this.animset, "equip-shield", 1f, this.animflag1);
@@ -61,15 +61,15 @@ namespace Captain_America__IV
 
             if (Game.isKeyPressed(Keys.N))
             {
-                if (activatee)
+                if (stance)
                 {
                     // Releases the weapon-switch block that the idle stance sets on every tick.
-                    activatee = false;
+                    stance = false;
                     Player.Character.BlockWeaponSwitching = false;
                 }
                 else
                 {
-                    activatee = true;
+                    stance = true;
                 }
             }
         }
@@ -79,8 +79,8 @@ namespace Captain_America__IV
             Player.Character.CancelAmbientSpeech();
 
             // The game-key check is OR'ed with the whole condition, so holding it forces the idle
-            // stance even in a vehicle or with activatee off.
-            if ((!Player.Character.isInVehicle() && !Player.Character.isInAir && !Player.Character.isShooting && !Player.Character.isGettingIntoAVehicle && !Player.Character.isOnFire && !Player.Character.isInWater && activatee && dodge == false && Player.Character.isIdle) || Game.isGameKeyPressed((GameKey)1))
+            // stance even in a vehicle or with the stance toggled off.
+            if ((!Player.Character.isInVehicle() && !Player.Character.isInAir && !Player.Character.isShooting && !Player.Character.isGettingIntoAVehicle && !Player.Character.isOnFire && !Player.Character.isInWater && stance && dodge == false && Player.Character.isIdle) || Game.isGameKeyPressed((GameKey)1))
             {
                 Player.Character.PreventRagdoll = false;
                 Player.Character.Weapons.Select(Weapon.Unarmed);
