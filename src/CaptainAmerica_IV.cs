@@ -116,8 +116,8 @@ namespace Captain_America__IV
         bool activate, sdive;
         AnimationSet animset;
         AnimationFlags animflag1;
-        Keys equip, equips, dive;
-        GTA.Object Shield, animtest;
+        Keys equip, dodge, dive;
+        GTA.Object Shield, solidShield;
 
         public The_mod()
         {
@@ -139,7 +139,7 @@ namespace Captain_America__IV
             }
 
             equip = base.Settings.GetValueKey("Spawn Shield", "HOTKEYS", Keys.N);
-            equips = base.Settings.GetValueKey("Dodge", "HOTKEYS", Keys.B);
+            dodge = base.Settings.GetValueKey("Dodge", "HOTKEYS", Keys.B);
             dive = base.Settings.GetValueKey("Dive", "HOTKEYS", Keys.M);
 
             this.KeyDown += new GTA.KeyEventHandler(OnKeyDown);
@@ -160,16 +160,16 @@ namespace Captain_America__IV
             {
                 if (activate == false)
                 {
-                    animtest = World.CreateObject("shield", Player.Character.Position.Around(4f));
+                    solidShield = World.CreateObject("shield", Player.Character.Position.Around(4f));
                     Shield = World.CreateObject("shield", Player.Character.Position.Around(4f));
                     Function.Call("ATTACH_OBJECT_TO_PED", Shield, Player.Character, 1219, 0f, 0f, 0f, 0f, 1f, 0.200f, 0);
                     activate = true;
-                    Function.Call("SET_OBJECT_COLLISION", animtest, true);
+                    Function.Call("SET_OBJECT_COLLISION", solidShield, true);
                 }
                 else
                 {
                     Shield.Delete();
-                    animtest.Delete();
+                    solidShield.Delete();
                     activate = false;
                 }
             }
